@@ -1,0 +1,344 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using System.Security.Authentication;
+using System.Text.RegularExpressions;
+using CYLATRO.Shared.Extensions;
+using Limilabs.Client;
+using Limilabs.Client.IMAP;
+using Limilabs.Client.SMTP;
+using FolderInfo = Limilabs.Client.IMAP.FolderInfo;
+using IMail = Limilabs.Mail.IMail;
+
+namespace CYLATRO.Mailing
+{
+    internal class MailerSmtp : IDisposable
+    {
+        private readonly string _nutzername;
+
+        private readonly string _passwort;
+
+        private readonly int _port;
+
+        private readonly VerschluesselungsTyp _security;
+
+        private readonly string _server;
+
+        private Smtp _smtp;
+
+        public MailerSmtp(PostfachOptions options)
+        {
+            IsConnected = false;
+            _server = options.Server;
+            _port = options.Port;
+            _security = options.Security;
+
+            _nutzername = options.Nutzername;
+            _passwort = options.Passwort;
+        }
+
+        public bool IsConnected { get; private set; }
+
+        #region IDisposable
+
+        public void Dispose()
+        {
+            Disconnect();
+        }
+
+        #endregion
+
+        #region
+
+        private static void SslConfigurationOnServerCertificateValidate(object sender, ServerCertificateValidateEventArgs args)
+        {
+            args.IsValid = true;
+        }
+
+        private static string NiceName(VerschluesselungsTyp security)
+        {
+            switch (security)
+            {
+                case VerschluesselungsTyp.Keine:
+                    return "plain";
+                case VerschluesselungsTyp.FakeSsl:
+                    return "fakessl";
+                case VerschluesselungsTyp.FakeStartTls:
+                    return "fakestarttls";
+                case VerschluesselungsTyp.Ssl:
+                    return "ssl";
+                case VerschluesselungsTyp.StartTls:
+                    return "starttls";
+                default:
+                    return "unknown";
+            }
+        }
+
+        #endregion
+
+        internal void Send(IMail message, PostfachOptions imapPostfachToSaveMailIn)
+        {
+            ExecuteAndAddDebugInformation(() => { SendMessage(message, imapPostfachToSaveMailIn); });
+        }
+
+        internal void Connect()
+        {
+            if (_smtp != null && _smtp.Connected)
+            {
+                IsConnected = false;
+            }
+
+            if (_smtp != null)
+            {
+                Disconnect();
+            }
+
+            ConfigureSmtpConnection();
+
+            Login();
+        }
+
+        internal void Disconnect()
+        {
+            if (_smtp == null)
+            {
+                return;
+            }
+
+            TryClose();
+        }
+
+        private void SendMessage(IMail message, PostfachOptions imapPostfachToSaveMailIn)
+        {
+            if (IsConnected == false)
+            {
+                return;
+            }
+
+            if (_server.Contains("."))
+            {
+                message.MessageID = Guid.NewGuid() + "@" + _server; // generate a unique message id
+            }
+
+            // Send the message
+            var result = _smtp.SendMessage(message);
+
+            if (result.Status != SendMessageStatus.Success)
+            {
+                throw new SendMessageException(result);
+            }
+
+            if (result.Status == SendMessageStatus.Success && imapPostfachToSaveMailIn != null)
+            {
+                UploadMessageToImapSentFolder(message, imapPostfachToSaveMailIn);
+            }
+        }
+
+        // hackfix to save mail in mail provider sent folder
+        private void UploadMessageToImapSentFolder(IMail message, PostfachOptions imapPostfachToSaveMailIn)
+		{
+		    try
+		    {
+		        using (var imap = new Imap())
+		        {
+		            imap.Connect(imapPostfachToSaveMailIn.Server, imapPostfachToSaveMailIn.Port,
+		                imapPostfachToSaveMailIn.Security == VerschluesselungsTyp.Ssl);
+		            imap.UseBestLogin(imapPostfachToSaveMailIn.Nutzername, imapPostfachToSaveMailIn.Passwort);
+		            var extensions = imap.SupportedExtensions();
+
+		            if (extensions.Contains(ImapExtension.XList) || extensions.Contains(ImapExtension.SpecialUse))
+		            {
+		                var f = new CommonFolders(imap.GetFolders());
+		                var sentFolder = f.Sent;
+		                if (sentFolder != null)
+		                {
+		                    imap.UploadMessage(sentFolder, message);
+		                }
+		            }
+		            else
+		            {
+		                var sentFolder = imap.GetFolders()
+		                    .FirstOrDefault(folder => folder.Flags.Contains(FolderFlag.Sent));
+		                if (sentFolder != null)
+		                {
+		                    imap.UploadMessage(sentFolder, message);
+		                }
+		            }
+
+		            imap.Close();
+		        }
+		    }
+		    catch (Exception)
+		    {
+                // who cares...
+		    }
+		}
+
+        private void Login()
+        {
+            if (string.IsNullOrEmpty(_nutzername))
+            {
+                IsConnected = true;
+                return;
+            }
+
+            TryUseBestLogin();
+        }
+
+        private void TryUseBestLogin()
+        {
+            try
+            {
+                // use best login mechanism
+                BestLogin();
+            }
+            catch (Exception ex)
+            {
+                TrySmtpLogin(ex);
+            }
+        }
+
+	    private void TrySmtpLogin(Exception ex1)
+	    {
+		    try
+		    {
+			    // use SMTP LOGIN
+			    SmtpLogin();
+		    }
+		    catch
+		    {
+			    Disconnect();
+
+			    throw ex1;
+		    }
+	    }
+
+	    private void SmtpLogin()
+        {
+            _smtp.Login(_nutzername, _passwort);
+            IsConnected = true;
+        }
+
+        private void BestLogin()
+        {
+            _smtp.UseBestLogin(_nutzername, _passwort);
+            IsConnected = true;
+        }
+
+        private void ConfigureSmtpConnection()
+        {
+            _smtp = new Smtp();
+
+            switch (_security)
+            {
+                case VerschluesselungsTyp.Keine:
+                    ConnectWithoutCryptographicProtocols();
+                    break;
+                case VerschluesselungsTyp.Ssl:
+                    _smtp.ConnectSSL(_server, _port);
+                    break;
+                case VerschluesselungsTyp.FakeSsl:
+                    ConnectWitFakeSslCryptographicProtocols();
+                    break;
+                case VerschluesselungsTyp.StartTls:
+                    ConnectWitStarttlsCryptographicProtocols();
+                    break;
+                case VerschluesselungsTyp.FakeStartTls:
+                    ConnectWitFakeStarttlsCryptographicProtocols();
+                    break;
+                default:
+                    throw new NotSupportedException();
+            }
+        }
+
+        private void ConnectWithoutCryptographicProtocols()
+        {
+            _smtp.SSLConfiguration.CheckCertificateRevocation = false; 
+            _smtp.SSLConfiguration.ServerCertificateValidate += SslConfigurationOnServerCertificateValidate;
+            _smtp.Connect(_server, _port);
+        }
+
+        private void ConnectWitFakeSslCryptographicProtocols()
+        {
+            _smtp.SSLConfiguration.CheckCertificateRevocation = false;
+            _smtp.SSLConfiguration.ServerCertificateValidate += SslConfigurationOnServerCertificateValidate;
+            SetSslProtocols();
+            _smtp.ConnectSSL(_server, _port);
+        }
+
+        private void ConnectWitStarttlsCryptographicProtocols()
+        {
+            SetSslProtocols();
+            _smtp.Connect(_server, _port);
+            _smtp.StartTLS();
+        }
+
+        private void ConnectWitFakeStarttlsCryptographicProtocols()
+        {
+            _smtp.SSLConfiguration.CheckCertificateRevocation = false;
+            _smtp.SSLConfiguration.ServerCertificateValidate += SslConfigurationOnServerCertificateValidate;
+            SetSslProtocols();
+            _smtp.Connect(_server, _port);
+            _smtp.StartTLS();
+        }
+
+        private void SetSslProtocols()
+        {
+            _smtp.SSLConfiguration.EnabledSslProtocols = SslProtocols.Tls11 | SslProtocols.Tls12;
+        }
+
+        private void TryClose()
+        {
+            try
+            {
+                Close();
+            }
+            catch (Exception exception)
+            {
+                Trace.WriteLine("Fehler beim Beenden der SMTP-Verbindung: {0}", exception.Message);
+            }
+            finally
+            {
+	            _smtp?.Dispose();
+    
+	            _smtp = null;
+                IsConnected = false;
+            }
+        }
+
+        private void Close()
+        {
+            if (_smtp.Connected)
+            {
+                _smtp.Close();
+            }
+
+            _smtp.Dispose();
+        }
+
+        private void AddDebugInformation(Exception exception)
+        {
+            exception.AddDebugInformation("URL:",
+                $"{NiceName(_security)}://{_nutzername}:{Regex.Replace(_passwort, ".", "*")}@{_server}:{_port}");
+        }
+
+        private void ExecuteAndAddDebugInformation(Action action)
+        {
+            try
+            {
+                action.Invoke();
+            }
+            catch (Exception ex)
+            {
+                AddDebugInformation(ex);
+
+                throw;
+            }
+        }
+
+        ~MailerSmtp()
+        {
+            Dispose();
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace CYLATRO.Mailing
+{
+    public enum Protocol
+    {
+        Unknown = 0,
+        Pop3,
+        Imap,
+        Smtp
+    }
+}

@@ -1,0 +1,7 @@
+namespace CYLATRO.Mailing.Signatur
+{
+    public interface IMailSigner
+    {
+        void Sign(MailBuilder mailBuilder);
+    }
+}
