@@ -2,6 +2,7 @@
 
 PLAIN_PORT offers STARTTLS and AUTH, TLS_PORT speaks TLS from the start. RCPT to REFUSED_DOMAIN is refused
 with 550. Each received mail is written into MAILDIR with its envelope recipients in an X-Rcpt header."""
+import logging
 import os
 import ssl
 import sys
@@ -11,6 +12,7 @@ import uuid
 from aiosmtpd.controller import Controller
 from aiosmtpd.smtp import AuthResult
 
+logging.getLogger("mail.log").setLevel(logging.ERROR)  # aiosmtpd warns of its own deprecated login_data
 plain_port, tls_port, cert, key, maildir, user, password, refused = sys.argv[1:]
 context = ssl.create_default_context(ssl.Purpose.CLIENT_AUTH)
 context.load_cert_chain(cert, key)
