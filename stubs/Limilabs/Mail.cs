@@ -95,14 +95,12 @@ namespace Limilabs.Mail
             var body = new BodyBuilder { TextBody = Text, HtmlBody = Html };
             foreach (var visual in Visuals)
             {
-                visual.Part.ContentDisposition = new ContentDisposition(ContentDisposition.Inline) { FileName = visual.Part.FileName };
-                body.LinkedResources.Add(visual.Part);
+                body.LinkedResources.Add(WithDisposition(visual, ContentDisposition.Inline));
             }
 
             foreach (var attachment in _attachments)
             {
-                attachment.Part.ContentDisposition = new ContentDisposition(ContentDisposition.Attachment) { FileName = attachment.Part.FileName };
-                body.Attachments.Add(attachment.Part);
+                body.Attachments.Add(WithDisposition(attachment, ContentDisposition.Attachment));
             }
 
             message.Body = body.ToMessageBody();
@@ -115,6 +113,12 @@ namespace Limilabs.Mail
             }
 
             return new MimeMail(message, To.ToList());
+        }
+
+        private static MimePart WithDisposition(MimeData data, string disposition)
+        {
+            data.Part.ContentDisposition = new ContentDisposition(disposition) { FileName = data.Part.FileName };
+            return data.Part;
         }
 
         private static InternetAddress ToMimeKit(MailAddress address)
