@@ -23,8 +23,6 @@ namespace CYLATRO.Mailing
 
         public void Send(IMailMessage message, PostfachOptions imapPostfachToSaveMailIn)
         {
-            _mailer.Connect();
-
             TrySend(message, imapPostfachToSaveMailIn);
         }
 
@@ -32,6 +30,8 @@ namespace CYLATRO.Mailing
         {
             try
             {
+                _mailer.Connect();
+
                 SendMessage(message, imapPostfachToSaveMailIn);
             }
             catch (Exception ex)
