@@ -141,8 +141,19 @@ namespace CYLATRO.Mailing
 		    {
 		        using (var imap = new Imap())
 		        {
-		            imap.Connect(imapPostfachToSaveMailIn.Server, imapPostfachToSaveMailIn.Port,
-		                imapPostfachToSaveMailIn.Security == VerschluesselungsTyp.Ssl);
+		            var security = imapPostfachToSaveMailIn.Security;
+		            if (security == VerschluesselungsTyp.FakeSsl || security == VerschluesselungsTyp.FakeStartTls)
+		            {
+		                imap.SSLConfiguration.CheckCertificateRevocation = false;
+		                imap.SSLConfiguration.ServerCertificateValidate += SslConfigurationOnServerCertificateValidate;
+		            }
+
+		            imap.Connect(imapPostfachToSaveMailIn.Server, imapPostfachToSaveMailIn.Port, security.IsSsl());
+		            if (security == VerschluesselungsTyp.StartTls || security == VerschluesselungsTyp.FakeStartTls)
+		            {
+		                imap.StartTLS();
+		            }
+
 		            imap.UseBestLogin(imapPostfachToSaveMailIn.Nutzername, imapPostfachToSaveMailIn.Passwort);
 		            var extensions = imap.SupportedExtensions();
 

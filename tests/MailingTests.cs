@@ -137,13 +137,17 @@ namespace CYLATRO.Mailing.Tests
         [Fact]
         public void FilesTheSentMailInTheImapSentFolder()
         {
-            var builder = Builder("Abgelegt " + Guid.NewGuid(), "a@example.de");
+            // dovecot takes a login on 127.0.0.2 only over TLS
+            foreach (var (typ, host) in new[] { (VerschluesselungsTyp.Keine, Host), (VerschluesselungsTyp.FakeStartTls, "127.0.0.2") })
+            {
+                var builder = Builder("Abgelegt " + Guid.NewGuid(), "a@example.de");
 
-            Send(builder, VerschluesselungsTyp.Keine, Port("SMTP_PORT"),
-                imap: new PostfachOptions("imapuser", "imapsecret", Port("IMAP_PORT"), VerschluesselungsTyp.Keine, Host));
+                Send(builder, VerschluesselungsTyp.Keine, Port("SMTP_PORT"),
+                    imap: new PostfachOptions("imapuser", "imapsecret", Port("IMAP_PORT"), typ, host));
 
-            var sent = Path.Combine(Environment.GetEnvironmentVariable("IMAP_HOME"), "Maildir", ".Sent");
-            Assert.Contains(Directory.GetFiles(sent, "*", SearchOption.AllDirectories), file => File.ReadAllText(file).Contains(builder.Subject));
+                var sent = Path.Combine(Environment.GetEnvironmentVariable("IMAP_HOME"), "Maildir", ".Sent");
+                Assert.Contains(Directory.GetFiles(sent, "*", SearchOption.AllDirectories), file => File.ReadAllText(file).Contains(builder.Subject));
+            }
         }
 
         [Fact]

@@ -48,9 +48,22 @@ namespace Limilabs.Client.IMAP
     {
         private readonly ImapClient _client = new ImapClient();
 
+        private string _host;
+
+        private int _port;
+
+        public SSLConfiguration SSLConfiguration { get; } = new SSLConfiguration();
+
         public void Connect(string host, int port, bool useSsl)
         {
-            _client.Connect(host, port, useSsl ? SecureSocketOptions.SslOnConnect : SecureSocketOptions.None);
+            Open(host, port, useSsl ? SecureSocketOptions.SslOnConnect : SecureSocketOptions.None);
+        }
+
+        // MailKit negotiates STARTTLS only while it connects, so the connection is opened again with it.
+        public void StartTLS()
+        {
+            _client.Disconnect(true);
+            Open(_host, _port, SecureSocketOptions.StartTls);
         }
 
         public void UseBestLogin(string user, string password)
@@ -95,6 +108,15 @@ namespace Limilabs.Client.IMAP
         public void Dispose()
         {
             _client.Dispose();
+        }
+
+        private void Open(string host, int port, SecureSocketOptions options)
+        {
+            _host = host;
+            _port = port;
+            _client.CheckCertificateRevocation = SSLConfiguration.CheckCertificateRevocation;
+            _client.ServerCertificateValidationCallback = (sender, certificate, chain, errors) => SSLConfiguration.Validate(this, errors);
+            _client.Connect(host, port, options);
         }
     }
 }
