@@ -306,7 +306,7 @@ namespace CYLATRO.Mailing
             }
             catch (Exception exception)
             {
-                Trace.WriteLine("Fehler beim Beenden der SMTP-Verbindung: {0}", exception.Message);
+                Trace.WriteLine(string.Format("Fehler beim Beenden der SMTP-Verbindung: {0}", exception.Message));
             }
             finally
             {
