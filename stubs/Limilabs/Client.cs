@@ -2,6 +2,7 @@
 using System;
 using System.Net.Security;
 using System.Security.Authentication;
+using MailKit;
 
 namespace Limilabs.Client
 {
@@ -17,6 +18,14 @@ namespace Limilabs.Client
         public bool CheckCertificateRevocation { get; set; } = true;
 
         public SslProtocols EnabledSslProtocols { get; set; } = SslProtocols.None;
+
+        // Hands these settings to a MailKit client before it connects; sender is the stand-in's client.
+        internal void ApplyTo(MailService client, object sender)
+        {
+            client.CheckCertificateRevocation = CheckCertificateRevocation;
+            client.SslProtocols = EnabledSslProtocols;
+            client.ServerCertificateValidationCallback = (s, certificate, chain, errors) => Validate(sender, errors);
+        }
 
         internal bool Validate(object sender, SslPolicyErrors errors)
         {

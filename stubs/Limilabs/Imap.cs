@@ -114,8 +114,7 @@ namespace Limilabs.Client.IMAP
         {
             _host = host;
             _port = port;
-            _client.CheckCertificateRevocation = SSLConfiguration.CheckCertificateRevocation;
-            _client.ServerCertificateValidationCallback = (sender, certificate, chain, errors) => SSLConfiguration.Validate(this, errors);
+            SSLConfiguration.ApplyTo(_client, this);
             _client.Connect(host, port, options);
         }
     }

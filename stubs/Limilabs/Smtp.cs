@@ -123,9 +123,7 @@ namespace Limilabs.Client.SMTP
         {
             _host = host;
             _port = port;
-            _client.CheckCertificateRevocation = SSLConfiguration.CheckCertificateRevocation;
-            _client.SslProtocols = SSLConfiguration.EnabledSslProtocols;
-            _client.ServerCertificateValidationCallback = (sender, certificate, chain, errors) => SSLConfiguration.Validate(this, errors);
+            SSLConfiguration.ApplyTo(_client, this);
             _client.Connect(host, port, options);
         }
 
