@@ -209,7 +209,7 @@ namespace CYLATRO.Mailing
             }
         }
 
-	    private void TrySmtpLogin(Exception ex1)
+	    private void TrySmtpLogin(Exception bestLoginException)
 	    {
 		    try
 		    {
@@ -220,7 +220,7 @@ namespace CYLATRO.Mailing
 		    {
 			    Disconnect();
 
-			    throw ex1;
+			    throw bestLoginException;
 		    }
 	    }
 
@@ -249,13 +249,13 @@ namespace CYLATRO.Mailing
                     _smtp.ConnectSSL(_server, _port);
                     break;
                 case VerschluesselungsTyp.FakeSsl:
-                    ConnectWitFakeSslCryptographicProtocols();
+                    ConnectWithFakeSslCryptographicProtocols();
                     break;
                 case VerschluesselungsTyp.StartTls:
-                    ConnectWitStarttlsCryptographicProtocols();
+                    ConnectWithStarttlsCryptographicProtocols();
                     break;
                 case VerschluesselungsTyp.FakeStartTls:
-                    ConnectWitFakeStarttlsCryptographicProtocols();
+                    ConnectWithFakeStarttlsCryptographicProtocols();
                     break;
                 default:
                     throw new NotSupportedException();
@@ -269,7 +269,7 @@ namespace CYLATRO.Mailing
             _smtp.Connect(_server, _port);
         }
 
-        private void ConnectWitFakeSslCryptographicProtocols()
+        private void ConnectWithFakeSslCryptographicProtocols()
         {
             _smtp.SSLConfiguration.CheckCertificateRevocation = false;
             _smtp.SSLConfiguration.ServerCertificateValidate += SslConfigurationOnServerCertificateValidate;
@@ -277,14 +277,14 @@ namespace CYLATRO.Mailing
             _smtp.ConnectSSL(_server, _port);
         }
 
-        private void ConnectWitStarttlsCryptographicProtocols()
+        private void ConnectWithStarttlsCryptographicProtocols()
         {
             SetSslProtocols();
             _smtp.Connect(_server, _port);
             _smtp.StartTLS();
         }
 
-        private void ConnectWitFakeStarttlsCryptographicProtocols()
+        private void ConnectWithFakeStarttlsCryptographicProtocols()
         {
             _smtp.SSLConfiguration.CheckCertificateRevocation = false;
             _smtp.SSLConfiguration.ServerCertificateValidate += SslConfigurationOnServerCertificateValidate;
