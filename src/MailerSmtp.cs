@@ -7,7 +7,6 @@ using CYLATRO.Shared.Extensions;
 using Limilabs.Client;
 using Limilabs.Client.IMAP;
 using Limilabs.Client.SMTP;
-using FolderInfo = Limilabs.Client.IMAP.FolderInfo;
 using IMail = Limilabs.Mail.IMail;
 
 namespace CYLATRO.Mailing
@@ -48,8 +47,6 @@ namespace CYLATRO.Mailing
 
         #endregion
 
-        #region
-
         private static void SslConfigurationOnServerCertificateValidate(object sender, ServerCertificateValidateEventArgs args)
         {
             args.IsValid = true;
@@ -73,8 +70,6 @@ namespace CYLATRO.Mailing
                     return "unknown";
             }
         }
-
-        #endregion
 
         internal void Send(IMail message, PostfachOptions imapPostfachToSaveMailIn)
         {
@@ -159,8 +154,7 @@ namespace CYLATRO.Mailing
 
 		            if (extensions.Contains(ImapExtension.XList) || extensions.Contains(ImapExtension.SpecialUse))
 		            {
-		                var f = new CommonFolders(imap.GetFolders());
-		                var sentFolder = f.Sent;
+		                var sentFolder = new CommonFolders(imap.GetFolders()).Sent;
 		                if (sentFolder != null)
 		                {
 		                    imap.UploadMessage(sentFolder, message);

@@ -1,5 +1,4 @@
 using System;
-using Limilabs.Client.SMTP;
 
 namespace CYLATRO.Mailing
 {
