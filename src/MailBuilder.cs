@@ -120,9 +120,9 @@ namespace CYLATRO.Mailing
             }
         }
 
-        public void SignWith(X509Certificate2 config)
+        public void SignWith(X509Certificate2 certificate)
         {
-            _builder.SignWith(config);
+            _builder.SignWith(certificate);
         }
 
         internal IMail Create()
