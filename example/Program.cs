@@ -29,7 +29,7 @@ namespace CYLATRO.Mailing.Example
                     Console.WriteLine(e.Error == null ? "sent" : e.Error.Message);
                 };
 
-                var typ = (VerschluesselungsTyp)Enum.Parse(typeof(VerschluesselungsTyp), args[2]);
+                var typ = Enum.Parse<VerschluesselungsTyp>(args[2]);
                 using (var mailer = new Mailer(new PostfachOptions(args[3], args[4], int.Parse(args[1]), typ, args[0])))
                 {
                     mailer.Send(message);

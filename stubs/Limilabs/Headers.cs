@@ -71,10 +71,9 @@ namespace Limilabs.Mail.Headers
 
         private static MailAddress FromMimeKit(InternetAddress address)
         {
-            var group = address as GroupAddress;
-            return group == null
-                ? new MailBox(((MailboxAddress)address).Address, address.Name)
-                : new MailGroup(group.Name, group.Members.Mailboxes.Select(box => new MailBox(box.Address, box.Name)).ToList());
+            return address is GroupAddress group
+                ? new MailGroup(group.Name, group.Members.Mailboxes.Select(box => new MailBox(box.Address, box.Name)).ToList())
+                : new MailBox(((MailboxAddress)address).Address, address.Name);
         }
     }
 

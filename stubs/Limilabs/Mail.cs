@@ -123,10 +123,9 @@ namespace Limilabs.Mail
 
         private static InternetAddress ToMimeKit(MailAddress address)
         {
-            var group = address as MailGroup;
-            return group == null
-                ? new MailboxAddress(((MailBox)address).Name, ((MailBox)address).Address)
-                : new GroupAddress(group.Name, group.GetMailboxes().Select(ToMimeKit));
+            return address is MailBox box
+                ? new MailboxAddress(box.Name, box.Address)
+                : new GroupAddress(((MailGroup)address).Name, address.GetMailboxes().Select(ToMimeKit));
         }
     }
 }

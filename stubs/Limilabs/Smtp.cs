@@ -133,9 +133,8 @@ namespace Limilabs.Client.SMTP
             {
                 command();
             }
-            catch (AuthenticationException ex) when (ex.InnerException is SmtpCommandException)
+            catch (AuthenticationException ex) when (ex.InnerException is SmtpCommandException inner)
             {
-                var inner = (SmtpCommandException)ex.InnerException;
                 throw new SmtpResponseException(new SmtpResponse((int)inner.StatusCode, inner.Message));
             }
         }
